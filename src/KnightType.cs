@@ -1,0 +1,5 @@
+public enum KnightType
+{
+    Knight,
+    King
+}
