@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         /// <summary>Clears everything a former run left (objects, coroutines, clock, PlayerPrefs), loads
-        /// the scene and runs its first frame.</summary>
+        /// the scene.</summary>
         public static void Start(string firstScene)
         {
             foreach (GameObject root in roots.ToArray())
@@ -49,7 +49,6 @@ namespace UnityEngine
             Time.time = 0;
             running = true;
             Load(firstScene);
-            Frame();
         }
 
         public static void Frame()
@@ -63,16 +62,7 @@ namespace UnityEngine
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
 
-            MonoBehaviour[] scripts = Active<MonoBehaviour>().ToArray();
-            foreach (MonoBehaviour script in scripts)
-            {
-                if (script && !script.started)
-                {
-                    script.started = true;
-                    Call(script, "Start");
-                }
-            }
-
+            MonoBehaviour[] scripts = StartScripts();
             foreach (MonoBehaviour script in scripts)
             {
                 if (script && script.gameObject.activeInHierarchy)
@@ -97,6 +87,22 @@ namespace UnityEngine
             {
                 Load(pendingScene);
             }
+        }
+
+        /// <summary>Start runs once before a script's first Update; a scene's scripts start as soon as it is loaded.</summary>
+        private static MonoBehaviour[] StartScripts()
+        {
+            MonoBehaviour[] scripts = Active<MonoBehaviour>().ToArray();
+            foreach (MonoBehaviour script in scripts)
+            {
+                if (script && !script.started)
+                {
+                    script.started = true;
+                    Call(script, "Start");
+                }
+            }
+
+            return scripts;
         }
 
         public static void Wait(float seconds)
@@ -195,6 +201,8 @@ namespace UnityEngine
             {
                 root.Awake();
             }
+
+            StartScripts();
         }
     }
 
