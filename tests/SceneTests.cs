@@ -44,9 +44,17 @@ public class SceneTests
 
     internal static GameController Game => GameObject.Find("/Board").GetComponent<GameController>();
 
-    internal static bool MyTurn => GameObject.Find("/Board/Blink" + (Game.myFaction == Faction.Sun ? 33 : 13));
+    /// <summary>
+    /// The first turn of the player: the blink hint on a piece of theirs, (2,2) for Sun, (2,0) for Moon.
+    /// </summary>
+    internal static bool MyFirstTurn => GameObject.Find("/Board/Blink" + (Game.myFaction == Faction.Sun ? 33 : 13));
 
-    internal static string Board => Scenes.Show().Split("you play")[1];
+    /// <summary>
+    /// The turn text shown, once the turn's banner has played.
+    /// </summary>
+    internal static bool Turn(string text) => Scenes.Show().Contains("TurnText: " + text) && !Scenes.Show().Contains("'s turn");
+
+    internal static string BoardRows => Scenes.Show().Split("you play")[1];
 
     private static void StartSolo()
     {
@@ -97,7 +105,7 @@ public class SceneTests
         StartSolo();
         // A Sun knight steps down from (2,2), a Moon knight left from (2,0).
         int[] move = Game.myFaction == Faction.Sun ? new[] { 2, 2, 2, 1 } : new[] { 2, 0, 1, 0 };
-        Assert.True(Until(() => MyTurn));
+        Assert.True(Until(() => MyFirstTurn));
 
         TapCell(move[0], move[1]);
         Assert.True(GameObject.Find("/Board/HighlightMove" + (move[3] * 10 + move[2] + 11)));
@@ -107,9 +115,9 @@ public class SceneTests
         Assert.Null(GameObject.Find("/Board/HighlightMove" + (move[3] * 10 + move[2] + 11)));
 
         Assert.True(Until(() => Scenes.Show().Contains("TurnText: Opponent turn")));
-        string afterMine = Board;
-        Assert.True(Until(() => Board != afterMine));
-        Assert.True(Until(() => Scenes.Show().Contains("TurnText: Your turn")));
+        string afterMine = BoardRows;
+        Assert.True(Until(() => BoardRows != afterMine));
+        Assert.True(Until(() => Turn("Your turn")));
     }
 
     [Fact]
