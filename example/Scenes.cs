@@ -7,6 +7,8 @@ using Object = UnityEngine.Object;
 
 public static class Scenes
 {
+    private const string Leaderboard = "wins";
+
     public static void Register(string host, int port)
     {
         Engine.AddScene("Home", () => Home(host, port));
@@ -59,6 +61,7 @@ public static class Scenes
         GameObject home = new GameObject("Home");
         home.AddComponent<HomeController>();
         home.AddComponent<TouchController>();
+        home.AddComponent<DatabaseController>().leaderboardId = Leaderboard;
     }
 
     private static void BattleAnimation()
@@ -90,6 +93,7 @@ public static class Scenes
         game.turnSettings.moonAnimation.AddComponent<Animator>();
         board.AddComponent<GameUIController>();
         board.AddComponent<TouchController>();
+        board.AddComponent<DatabaseController>().leaderboardId = Leaderboard;
         foreach (string name in new[] { "HighlightMove", "HighlightCapture", "Blink" })
         {
             for (int cell = 11; cell <= 77; cell++)

@@ -87,4 +87,21 @@ public class OnlineTests
         Tap("/GameOverPopup/PlayAgainButton");
         Assert.Contains("MultiplayerText: Looking for an opponent...", Scenes.Show());
     }
+
+    [Fact]
+    public void AGameWonWhenThePartnerSurrendersAddsAWinThatRankingShows()
+    {
+        Start(port);
+        Tap("/MainScreen/MultiplayerButton");
+        Join();
+        Assert.Equal("start 2", reader.ReadLine());
+        Assert.True(Until(() => Engine.scene == "Game"));
+
+        writer.WriteLine("end 0");
+        Assert.True(Until(() => Scenes.Show().Contains("VictoryPopup: Victory!")));
+        Assert.Equal("end 1", reader.ReadLine());
+
+        Tap("/GameOverPopup/BackButton");
+        Assert.Contains("wins: 1", Ranking());
+    }
 }

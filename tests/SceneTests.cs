@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,26 @@ public class SceneTests
     internal static bool Turn(string text) => Scenes.Show().Contains("TurnText: " + text) && !Scenes.Show().Contains("'s turn");
 
     internal static string BoardRows => Scenes.Show().Split("you play")[1];
+
+    /// <summary>
+    /// What the leaderboard prints when the Ranking button on Home is touched.
+    /// </summary>
+    internal static string Ranking()
+    {
+        TextWriter standardOutput = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            Tap("/MainScreen/RankingButton");
+        }
+        finally
+        {
+            Console.SetOut(standardOutput);
+        }
+
+        return printed.ToString();
+    }
 
     private static void StartSolo()
     {
@@ -145,6 +166,7 @@ public class SceneTests
         Tap("/SurrenderButton");
         Tap("/GameOverPopup/BackButton");
         Assert.StartsWith("scene Home, music intro", Scenes.Show());
+        Assert.Contains("no scores yet", Ranking());
     }
 
     [Fact]

@@ -35,7 +35,7 @@ namespace UnityEngine
             scenes[name] = build;
         }
 
-        /// <summary>Clears everything a former run left (objects, coroutines, clock, PlayerPrefs), loads
+        /// <summary>Clears everything a former run left (objects, coroutines, clock, PlayerPrefs, leaderboard), loads
         /// the scene.</summary>
         public static void Start(string firstScene)
         {
@@ -46,6 +46,7 @@ namespace UnityEngine
 
             routines.Clear();
             PlayerPrefs.DeleteAll();
+            Social.scores.Clear();
             Time.time = 0;
             running = true;
             Load(firstScene);
