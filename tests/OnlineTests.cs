@@ -30,6 +30,18 @@ public class OnlineTests
         Thread.Sleep(200);
     }
 
+    /// <summary>
+    /// The game joins first, then the partner: the game plays Sun.
+    /// </summary>
+    private void StartMatch()
+    {
+        Start(port);
+        Tap("/MainScreen/MultiplayerButton");
+        Join();
+        Assert.Equal("start 2", reader.ReadLine());
+        Assert.True(Until(() => Engine.scene == "Game"));
+    }
+
     [Fact]
     public void TheMultiplayerPopupJoinsTheQueueAndCancelOrLosingFocusLeavesIt()
     {
@@ -56,11 +68,7 @@ public class OnlineTests
     [Fact]
     public void AMatchStartsTheGameWithTheServersFactionAndRelaysMovesBothWaysAndTheSurrender()
     {
-        Start(port);
-        Tap("/MainScreen/MultiplayerButton");
-        Join();
-        Assert.Equal("start 2", reader.ReadLine());
-        Assert.True(Until(() => Engine.scene == "Game"));
+        StartMatch();
         Assert.Equal(Faction.Sun, Game.myFaction);
 
         Assert.True(Until(() => MyFirstTurn));
@@ -91,11 +99,7 @@ public class OnlineTests
     [Fact]
     public void AGameWonWhenThePartnerSurrendersAddsAWinThatRankingShows()
     {
-        Start(port);
-        Tap("/MainScreen/MultiplayerButton");
-        Join();
-        Assert.Equal("start 2", reader.ReadLine());
-        Assert.True(Until(() => Engine.scene == "Game"));
+        StartMatch();
 
         writer.WriteLine("end 0");
         Assert.True(Until(() => Scenes.Show().Contains("VictoryPopup: Victory!")));
