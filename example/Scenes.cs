@@ -146,11 +146,12 @@ public static class Scenes
         if (board)
         {
             screen.AppendLine("you play " + board.GetComponent<GameController>().myFaction);
+            KnightController[] pieces = Object.FindObjectsOfType<KnightController>();
             for (int row = 6; row >= 0; row--)
             {
                 for (int column = 0; column < 7; column++)
                 {
-                    screen.Append(Cell(column, row));
+                    screen.Append(Cell(pieces, column, row));
                 }
                 screen.AppendLine();
             }
@@ -159,9 +160,9 @@ public static class Scenes
         return screen.ToString();
     }
 
-    private static char Cell(int column, int row)
+    private static char Cell(KnightController[] pieces, int column, int row)
     {
-        foreach (KnightController piece in Object.FindObjectsOfType<KnightController>())
+        foreach (KnightController piece in pieces)
         {
             Knight knight = piece.GetKnightData();
             if (knight.cellPosition.x == column && knight.cellPosition.y == row)

@@ -58,11 +58,8 @@ public class NetworkController : MonoBehaviour
     {
         try
         {
-            if (writer == null)
-            {
-                Connect();
-            }
-            writer.WriteLine(line);
+            // The reader thread drops the writer when the server closes the connection.
+            (writer ?? Connect()).WriteLine(line);
         }
         catch (System.Exception e) when (e is IOException || e is SocketException)
         {
@@ -71,10 +68,11 @@ public class NetworkController : MonoBehaviour
         }
     }
 
-    private void Connect()
+    private StreamWriter Connect()
     {
         TcpClient client = new TcpClient(host, port);
-        writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+        StreamWriter connected = new StreamWriter(client.GetStream()) { AutoFlush = true };
+        writer = connected;
         StreamReader reader = new StreamReader(client.GetStream());
         // Lines are read on a thread of their own and handled on the main thread, in Update.
         new Thread(() =>
@@ -89,8 +87,10 @@ public class NetworkController : MonoBehaviour
             catch (IOException)
             {
             }
-            writer = null;
+            Interlocked.CompareExchange(ref writer, null, connected);
         }) { IsBackground = true }.Start();
+
+        return connected;
     }
 
     void Update()

@@ -53,7 +53,11 @@ public class SceneTests
     /// <summary>
     /// The turn text shown, once the turn's banner has played.
     /// </summary>
-    internal static bool Turn(string text) => Scenes.Show().Contains("TurnText: " + text) && !Scenes.Show().Contains("'s turn");
+    internal static bool Turn(string text)
+    {
+        string screen = Scenes.Show();
+        return screen.Contains("TurnText: " + text) && !screen.Contains("'s turn");
+    }
 
     internal static string BoardRows => Scenes.Show().Split("you play")[1];
 
