@@ -68,7 +68,9 @@ public static class Scenes
     {
         GameObject battleAnimation = Text("BattleAnimation", null, "Sun against Moon");
         battleAnimation.AddComponent<Animator>().clipLength = 1;
-        GameObject fade = Texture("Fade", null, 0, 0, 640, 1136);
+        // SceneFadeInOut spreads its texture over the screen.
+        GameObject fade = new GameObject("Fade");
+        fade.AddComponent<GUITexture>();
         BattleAnimationController controller = new GameObject("BattleAnimationController").AddComponent<BattleAnimationController>();
         controller.battleAnimation = battleAnimation;
         controller.sceneFade = fade.AddComponent<SceneFadeInOut>();
