@@ -515,7 +515,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public void RemoveHighligh()
+    public void RemoveHighlight()
     {
         foreach (KeyValuePair<int, GameObject> temp in highlightMoveList)
         {
@@ -528,7 +528,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public void Highligh(KnightController knight)
+    public void Highlight(KnightController knight)
     {
         List<Vector2> cells = board.GetFreeAdjacentCells(knight.cellPosition);
 

@@ -54,7 +54,7 @@ public class KnightController : MonoBehaviour
         }
         selected = this;
         isSelected = true;
-        gameController.Highligh(this);
+        gameController.Highlight(this);
 
         return true;
     }
@@ -62,7 +62,7 @@ public class KnightController : MonoBehaviour
     public void Unselect()
     {
         isSelected = false;
-        gameController.RemoveHighligh();
+        gameController.RemoveHighlight();
     }
 
     /// <summary>
