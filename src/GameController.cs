@@ -42,7 +42,7 @@ public class GameController : MonoBehaviour
         // a /Network object.
         int gameMode = PlayerPrefs.GetInt("GameMode");
 
-        if (gameMode != 0)
+        if (gameMode != (int)GameMode.SINGLEPLAYER)
         {
             networkController = GameObject.Find("/Network").GetComponent<NetworkController>();
         }
@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour
         // Set to Moon so the first turn switch in Timer hands play to Sun.
         currentTurn = Faction.Moon;
         
-        if (gameMode == 0)
+        if (gameMode == (int)GameMode.SINGLEPLAYER)
         {
             if (Random.value >= 0.5)
             {
@@ -166,10 +166,10 @@ public class GameController : MonoBehaviour
 
             switch (faction)
             {
-                case 1:
+                case (int)Faction.Sun:
                     myFaction = Faction.Sun;
                     break;
-                case 2:
+                case (int)Faction.Moon:
                     myFaction = Faction.Moon;
                     break;
                 default:
@@ -269,7 +269,7 @@ public class GameController : MonoBehaviour
 
                 int gameMode = PlayerPrefs.GetInt("GameMode");
 
-                if (gameMode == 0 && currentTurn != myFaction)
+                if (gameMode == (int)GameMode.SINGLEPLAYER && currentTurn != myFaction)
                 {
                     waitingText.SetActive(true);
                     // The AI searches the live board only through copies; a null move means the AI
@@ -496,7 +496,7 @@ public class GameController : MonoBehaviour
             int gameMode = PlayerPrefs.GetInt("GameMode");
 
             // Leaving the app during an online match forfeits it.
-            if (gameMode != 0)
+            if (gameMode != (int)GameMode.SINGLEPLAYER)
             {
                 Win(Board.OpponentFaction(myFaction));
             }

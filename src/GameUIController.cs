@@ -7,7 +7,7 @@ public class GameUIController : MonoBehaviour {
     {        
         int gameMode = PlayerPrefs.GetInt("GameMode");
 
-        if (gameMode != 0)
+        if (gameMode != (int)GameMode.SINGLEPLAYER)
         {
             // Flag read by the Home scene to start matchmaking immediately instead of reloading
             // Game.
