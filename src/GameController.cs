@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour
 
         // Touch point to column: the board is drawn in perspective, so outer column boundaries are
         // sloped lines in y versus x rather than fixed x values.
-        if (point.y > 35 * (point.x) + 78 - 10.8f)
+        if (point.y > 35 * point.x + 78 - 10.8f)
         {
             x = 0;
         }
@@ -322,7 +322,7 @@ public class GameController : MonoBehaviour
         {
             x = 1;
         }
-        else if (point.x < -(0.40f))
+        else if (point.x < -0.40f)
         {
             x = 2;
         }
@@ -334,7 +334,7 @@ public class GameController : MonoBehaviour
         {
             x = 4;
         }
-        else if (point.y < -40 * (point.x) + 87.2f - 10)
+        else if (point.y < -40 * point.x + 87.2f - 10)
         {
             x = 5;
         }
@@ -446,7 +446,7 @@ public class GameController : MonoBehaviour
         {
             music = GameObject.Find("/Music").GetComponent<MusicController>();
         }
-        catch (System.NullReferenceException ex)
+        catch (System.NullReferenceException)
         {
             Debug.Log("Unable to find an active MusicController.");
         }
@@ -481,9 +481,9 @@ public class GameController : MonoBehaviour
 
         sunIcon.GetComponent<GUITexture>().color = new Color(0.5f, 0.5f, 0.5f, 0.1f);
         moonIcon.GetComponent<GUITexture>().color = new Color(0.5f, 0.5f, 0.5f, 0.1f);
-        GameObject.Find("/Timer/TimerIcon").GetComponent<GUITexture>().color = new Color(0.5f, 0.5f, 0.5f, 0.1f);
-        turnText.gameObject.GetComponent<GUIText>().color = new Color(1, 1, 1, 0.2f);
-        timerText.gameObject.GetComponent<GUIText>().color = new Color(1, 1, 1, 0.2f);
+        timerIcon.GetComponent<GUITexture>().color = new Color(0.5f, 0.5f, 0.5f, 0.1f);
+        turnText.color = new Color(1, 1, 1, 0.2f);
+        timerText.color = new Color(1, 1, 1, 0.2f);
 
         gameOverPopup.SetActive(true);
     }

@@ -23,7 +23,7 @@ public class GameUIController : MonoBehaviour {
                 MusicController music = GameObject.Find("/Music").GetComponent<MusicController>();
                 music.Play(Sound.GAME);
             }
-            catch (System.NullReferenceException ex)
+            catch (System.NullReferenceException)
             {
                 Debug.Log("Unable to find an active MusicController.");
             }
@@ -38,7 +38,7 @@ public class GameUIController : MonoBehaviour {
             MusicController music = GameObject.Find("/Music").GetComponent<MusicController>();
             music.Play(Sound.INTRO);
         }
-        catch (System.NullReferenceException ex)
+        catch (System.NullReferenceException)
         {
             Debug.Log("Unable to find an active MusicController.");
         }
